@@ -228,7 +228,7 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// Only restores time. PlayerController keeps its own IsPaused flag.
+    /// Restores time and hides the pause menu.
     /// </summary>
     public void ResumePlay()
     {
@@ -238,6 +238,7 @@ public class GameController : MonoBehaviour
 
     public void LoadMenu()
     {
+        Time.timeScale = 1;
         // Loads by build index 0, not by name.
         SceneManager.LoadScene(0);
     }

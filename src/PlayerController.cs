@@ -68,7 +68,7 @@ public class PlayerController : MonoBehaviour
         if (InputFloatToBool(_Input.Player.GetMenu.ReadValue<float>()) && !PauseIsPressed)
         {
             PauseIsPressed = true;
-            IsPaused = !IsPaused;
+            IsPaused = Time.timeScale != 0;
 
             if (IsPaused)
             {

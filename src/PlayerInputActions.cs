@@ -1,0 +1,38 @@
+using UnityEngine.InputSystem;
+
+/// <summary>
+/// The input actions asset's Player map, as Unity generates it into a class.
+/// </summary>
+public class PlayerInputActions
+{
+    public PlayerActions Player = new PlayerActions();
+
+    public class PlayerActions
+    {
+        public InputAction Move = new InputAction("<Gamepad>/leftStick");
+        public InputAction Look = new InputAction("<Mouse>/position", "<Gamepad>/rightStick");
+        public InputAction Fire = new InputAction("<Mouse>/leftButton", "<Gamepad>/rightTrigger");
+        public InputAction GetMenu = new InputAction("<Keyboard>/escape", "<Gamepad>/start");
+    }
+
+    InputAction[] Actions()
+    {
+        return new[] { Player.Move, Player.Look, Player.Fire, Player.GetMenu };
+    }
+
+    public void Enable()
+    {
+        foreach (InputAction action in Actions())
+        {
+            action.Enable();
+        }
+    }
+
+    public void Disable()
+    {
+        foreach (InputAction action in Actions())
+        {
+            action.Disable();
+        }
+    }
+}

@@ -1,0 +1,264 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// The engine is static, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class GameTests
+{
+    readonly StringWriter _Output = new StringWriter();
+
+    public GameTests()
+    {
+        Scenes.Register();
+        Time.timeScale = 1;
+        foreach (string control in new[] { "<Gamepad>/leftStick", "<Mouse>/position", "<Gamepad>/rightStick", "<Mouse>/leftButton", "<Keyboard>/escape" })
+        {
+            InputSystem.Set(control, null);
+        }
+        Console.SetOut(_Output);
+    }
+
+    void Load(string scene)
+    {
+        SceneManager.LoadScene(scene);
+        Engine.Frame(0);
+        _Output.GetStringBuilder().Clear();
+    }
+
+    // Runs frames of 0.1 s until done, and says how many it took.
+    static int RunUntil(Func<bool> done)
+    {
+        int frames = 0;
+        for (; !done() && frames < 1000; frames++)
+        {
+            Engine.Frame(0.1f);
+        }
+        Assert.True(done());
+        return frames;
+    }
+
+    static void AssertNear(Vector3 expected, Vector3 actual) => Assert.InRange(Vector3.Distance(expected, actual), 0, 0.01f);
+
+    static T Field<T>(object target, string name) =>
+        (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+
+    // Loads the Shop and runs the frame in which the first customer's pieces spawn.
+    BrokenPiece[] SpawnFirstCustomer(out GameController controller)
+    {
+        Load("Shop");
+        controller = Object.FindObjectOfType<GameController>();
+        Engine.Frame(0.1f);
+        return Field<List<BrokenPiece>>(controller, "_BrokenObjects").ToArray();
+    }
+
+    [Fact]
+    public void StartMenuPlayLoadsShopAndQuitRaisesQuitting()
+    {
+        Load("StartMenu");
+        MenuManager menu = Object.FindObjectOfType<MenuManager>();
+        bool quit = false;
+        Action onQuit = () => quit = true;
+        Application.quitting += onQuit;
+        menu.QuitGame();
+        Application.quitting -= onQuit;
+        Assert.True(quit);
+        menu.PlayGame();
+        Engine.Frame(0.1f);
+        Assert.Equal("Shop", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void CustomersVisitOneAfterAnotherThenGameFinishLoads()
+    {
+        BrokenPiece[] pieces = SpawnFirstCustomer(out GameController controller);
+        GameObject customer = Field<GameObject>(controller, "CharacterSprite");
+        AssertNear(controller.CharacterSpawn.position + new Vector3(25, 0, 0), customer.transform.position);
+        Assert.Equal("[sound] In", _Output.ToString().Trim());
+        Assert.Equal("H", controller._SpeachBubble.text);
+        Assert.Equal(2, pieces.Length);
+        Assert.All(pieces, p => AssertNear(controller.transform.position, p.transform.position));
+
+        Assert.InRange(RunUntil(() => customer.transform.position.x == controller.CharacterSpawn.position.x), 12, 13);
+        Assert.InRange(RunUntil(() => pieces.All(p => p._IsAttached)), 30, 32);
+        Assert.InRange(RunUntil(() => _Output.ToString().Contains("[sound] Out")), 30, 32);
+        Assert.Equal("T", controller._SpeachBubble.text);
+        Engine.Frame(0.1f);
+        Rigidbody fixedObject = pieces[0].GetComponentInParent<Rigidbody>();
+        Assert.False(fixedObject.detectCollisions);
+        Assert.True(fixedObject.velocity.y > 0);
+
+        RunUntil(() => !customer);
+        Assert.All(pieces, p => Assert.False(p));
+        Engine.Frame(0.1f);
+        Assert.EndsWith("[sound] Doorbell", _Output.ToString().Trim());
+        RunUntil(() => _Output.ToString().Contains("GAME OVER"));
+        Assert.InRange(RunUntil(() => SceneManager.GetActiveScene().name == "GameFinish"), 50, 51);
+    }
+
+    [Fact]
+    public void TouchingPiecesArePushedApartWhileSpawningAndFuseAfter()
+    {
+        BrokenPiece[] pieces = SpawnFirstCustomer(out GameController controller);
+        BrokenPiece a = pieces[0], b = pieces[1];
+        b.transform.position = a.transform.position + new Vector3(0.5f, 0, 0);
+        Engine.Frame(0.1f);
+        Assert.True(a.rb.velocity.x < 0 && b.rb.velocity.x > 0);
+        Assert.False(a._IsAttached || b._IsAttached || a.transform.parent);
+
+        controller._IsSpawning = false;
+        Engine.Frame(0.1f);
+        Assert.Equal(b.transform, a.transform.parent);
+        Assert.Null(a.GetComponent<Rigidbody>());
+        Assert.True(a._IsAttached && b._IsAttached);
+        Assert.Contains("[sound] Connect", _Output.ToString());
+    }
+
+    [Fact]
+    public void SpeechBubbleShowsOneMoreCharacterEach007SecondsSkippingSpaces()
+    {
+        Load("Shop");
+        TMP_Text bubble = Object.FindObjectOfType<TMP_Text>();
+        List<string> shown = new List<string>();
+        for (int i = 0; i < 5; i++)
+        {
+            Engine.Frame(0.05f);
+            shown.Add(bubble.text);
+        }
+        Assert.Equal(new[] { "H", "H", "Hi", "Hi", "Hi t" }, shown);
+    }
+
+    [Fact]
+    public void AutoCompleteMarksItsPieceAttachedAfterDelaySeconds()
+    {
+        Load("StartMenu");
+        GameObject piece = new GameObject("Piece");
+        BrokenPiece brokenPiece = piece.AddComponent<BrokenPiece>();
+        piece.AddComponent<AutoComplete>().DelaySeconds = 0.95f;
+        Assert.Equal(10, RunUntil(() => brokenPiece._IsAttached));
+    }
+
+    [Fact]
+    public void BackToMenuLoadsStartMenuOnlyWhenThePlayerEnters()
+    {
+        Load("Shop");
+        Vector3 zone = Object.FindObjectOfType<BackToMenu>().transform.position;
+        GameObject box = new GameObject("Box");
+        box.AddComponent<SphereCollider>();
+        box.transform.position = zone;
+        Engine.Frame(0.1f);
+        Assert.Equal("Shop", SceneManager.GetActiveScene().name);
+        Object.FindObjectOfType<PlayerController>().transform.position = zone;
+        Engine.Frame(0.1f);
+        Assert.Equal("StartMenu", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void MoveStickMovesThePlayerBySpeedUnitsASecond()
+    {
+        Load("Shop");
+        PlayerController player = Object.FindObjectOfType<PlayerController>();
+        Vector3 start = player.transform.position;
+        InputSystem.Set("<Gamepad>/leftStick", new Vector2(1, 0.5f));
+        Engine.Frame(0.1f);
+        AssertNear(start + new Vector3(2, 0, 1), player.transform.position);
+    }
+
+    [Fact]
+    public void PlayerTurnsItsRightSideToThePointerOrByTheStickAngle()
+    {
+        Load("Shop");
+        PlayerController player = Object.FindObjectOfType<PlayerController>();
+        Vector3 pointer = Camera.main.WorldToScreenPoint(player.transform.position + new Vector3(-3, 0, 4));
+        InputSystem.Set("<Mouse>/position", new Vector2(pointer.x, pointer.y));
+        Engine.Frame(0.1f);
+        AssertNear(new Vector3(-0.6f, 0, 0.8f), player.transform.right);
+        InputSystem.Set("<Mouse>/position", null);
+        InputSystem.Set("<Gamepad>/rightStick", new Vector2(0, -1));
+        Engine.Frame(0.1f);
+        AssertNear(new Vector3(0, 0, -1), player.transform.right);
+    }
+
+    // Presses and releases Fire with the player at offset from the piece; says where the joint held it.
+    static Vector3? Grab(PlayerController player, BrokenPiece piece, Vector3 offset)
+    {
+        player.transform.position = piece.transform.position + offset;
+        InputSystem.Set("<Mouse>/leftButton", 1f);
+        Engine.Frame(0.1f);
+        Joint joint = player._GrabJoint;
+        Vector3? held = joint.connectedBody ? joint.connectedBody.transform.TransformPoint(joint.anchor) : null;
+        InputSystem.Set("<Mouse>/leftButton", null);
+        Engine.Frame(0.1f);
+        Assert.Null(joint.connectedBody);
+        return held;
+    }
+
+    [Fact]
+    public void FireGrabsAGrabbablePieceAheadOrBelowAndReleaseDropsIt()
+    {
+        BrokenPiece[] pieces = SpawnFirstCustomer(out _);
+        PlayerController player = Object.FindObjectOfType<PlayerController>();
+        Vector3 centre = pieces[0].transform.position;
+        AssertNear(centre + new Vector3(-0.5f, 0, 0), Grab(player, pieces[0], new Vector3(-2, 0.5f, 0)).Value);
+        Assert.EndsWith("[sound] PickUp\n[sound] Drop", _Output.ToString().Trim());
+        AssertNear(centre + new Vector3(0, 0.5f, 0), Grab(player, pieces[0], new Vector3(-1.5f, 1.5f, 0)).Value);
+        Array.ForEach(pieces, p => p.gameObject.layer = 0);
+        Assert.Null(Grab(player, pieces[0], new Vector3(-2, 0.5f, 0)));
+    }
+
+    [Fact]
+    public void WalkingIntoAFreeBodyPushesItAtHalfSpeedButNotAKinematicOne()
+    {
+        BrokenPiece[] pieces = SpawnFirstCustomer(out _);
+        Rigidbody free = pieces[0].GetComponent<Rigidbody>(), kinematic = pieces[1].GetComponent<Rigidbody>();
+        kinematic.transform.position += new Vector3(0, 0, 10);
+        kinematic.isKinematic = true;
+        PlayerController player = Object.FindObjectOfType<PlayerController>();
+        InputSystem.Set("<Gamepad>/leftStick", new Vector2(1, 0));
+        player.transform.position = free.transform.position + new Vector3(-1.5f, 0, 0);
+        Engine.Frame(0.1f);
+        AssertNear(new Vector3(10, 0, 0), free.velocity);
+        player.transform.position = kinematic.transform.position + new Vector3(-1.5f, 0, 0);
+        Engine.Frame(0.1f);
+        AssertNear(Vector3.zero, kinematic.velocity);
+    }
+
+    // Sets the menu button, runs a frame, and checks whether the game is paused.
+    static void PressMenu(float? value, GameController controller, bool paused)
+    {
+        InputSystem.Set("<Keyboard>/escape", value);
+        Engine.Frame(0.1f);
+        Assert.Equal(paused ? 0 : 1, Time.timeScale);
+        Assert.Equal(paused, controller.PauseMenu.activeSelf);
+    }
+
+    [Fact]
+    public void GetMenuTogglesPauseOncePerFullPressAndTheMenuButtonsRestoreTime()
+    {
+        Load("Shop");
+        GameController controller = Object.FindObjectOfType<GameController>();
+        PressMenu(0.99f, controller, false);
+        PressMenu(1, controller, true);
+        PressMenu(1, controller, true);
+        PressMenu(null, controller, true);
+        PressMenu(1, controller, false);
+        PressMenu(null, controller, false);
+        PressMenu(1, controller, true);
+        controller.ResumePlay();
+        PressMenu(null, controller, false);
+        PressMenu(1, controller, true);
+        controller.LoadMenu();
+        Engine.Frame(0.1f);
+        Assert.Equal("StartMenu", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, Time.timeScale);
+    }
+}
