@@ -1,11 +1,7 @@
-using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-/// <summary>
-/// Does the Unity player's part: loads the start menu, clicks Play, and runs frames of 0.1 s until
-/// GameFinish loads.
-/// </summary>
+// Does the Unity player's part.
 public static class Program
 {
     public static void Main()

@@ -13,32 +13,28 @@ public static class Scenes
 
     public static void Register()
     {
-        if (_Registered)
+        if (!_Registered)
         {
-            return;
+            _Registered = true;
+            SceneManager.AddToBuild("StartMenu", StartMenu);
+            SceneManager.AddToBuild("Shop", Shop);
+            SceneManager.AddToBuild("GameFinish", GameFinish);
         }
-        _Registered = true;
-        SceneManager.AddToBuild("StartMenu", StartMenu);
-        SceneManager.AddToBuild("Shop", Shop);
-        SceneManager.AddToBuild("GameFinish", GameFinish);
     }
 
     public static void StartMenu()
     {
-        new GameObject("Main Camera").AddComponent<Camera>();
-        new GameObject("Menu").AddComponent<MenuManager>().GameSceneName = "Shop";
+        Place("Menu").AddComponent<MenuManager>().GameSceneName = "Shop";
     }
 
     public static void Shop()
     {
-        Camera camera = new GameObject("Main Camera").AddComponent<Camera>();
-        camera.transform.position = new Vector3(0, 20, 0);
+        Camera camera = Place("Main Camera", new Vector3(0, 20, 0)).AddComponent<Camera>();
         camera.transform.rotation = Quaternion.Euler(90, 0, 0);
-
         // Prefabs sit under an inactive holder, out of play.
-        GameObject prefabs = Inactive("Prefabs", Vector3.zero);
+        GameObject prefabs = Place("Prefabs", active: false);
 
-        GameObject controllerObject = Inactive("GameController", Vector3.zero);
+        GameObject controllerObject = Place("GameController", active: false);
         controllerObject.AddComponent<AudioSource>();
         GameController controller = controllerObject.AddComponent<GameController>();
         controller.DefaultInNoise = new AudioClip { name = "In" };
@@ -49,15 +45,13 @@ public static class Scenes
             Customer("Hi there! My lamp broke.", "Thanks a lot!", null, Piece(prefabs, "Lamp base"), Piece(prefabs, "Lamp shade")),
             Customer("Can you mend my vase?", "Lovely, bye!", new AudioClip { name = "Doorbell" }, Piece(prefabs, "Vase top"), Piece(prefabs, "Vase foot"))
         };
-        controller.CharacterSpawn = new GameObject("CharacterSpawn").transform;
-        controller.CharacterSpawn.position = new Vector3(0, 0, 6);
-        controller.CharacterDespawn = new GameObject("CharacterDespawn").transform;
-        controller.CharacterDespawn.position = new Vector3(-60, 0, 6);
-        controller._SpeachBubble = new GameObject("SpeechBubble").AddComponent<TMP_Text>();
-        controller.PauseMenu = Inactive("PauseMenu", Vector3.zero);
+        controller.CharacterSpawn = Place("CharacterSpawn", new Vector3(0, 0, 6)).transform;
+        controller.CharacterDespawn = Place("CharacterDespawn", new Vector3(-60, 0, 6)).transform;
+        controller._SpeachBubble = Place("SpeechBubble").AddComponent<TMP_Text>();
+        controller.PauseMenu = Place("PauseMenu", active: false);
         controllerObject.SetActive(true);
 
-        GameObject player = Inactive("Player", new Vector3(-6, 0, -4));
+        GameObject player = Place("Player", new Vector3(-6, 0, -4), false);
         player.AddComponent<CharacterController>();
         player.AddComponent<AudioSource>();
         PlayerController playerController = player.AddComponent<PlayerController>();
@@ -65,31 +59,26 @@ public static class Scenes
         playerController._GrabJoint = player.AddComponent<Joint>();
         playerController._PickUpSound = new AudioClip { name = "PickUp" };
         playerController._DropSound = new AudioClip { name = "Drop" };
-        GameObject grabber = new GameObject("Grabber");
+        GameObject grabber = Place("Grabber", new Vector3(-4.5f, 0, -4));
         grabber.transform.SetParent(player.transform);
-        grabber.SetActive(false);
-        grabber.transform.localPosition = new Vector3(1.5f, 0, 0);
         grabber.AddComponent<SphereCollider>().isTrigger = true;
         grabber.AddComponent<Grabber>();
-        grabber.SetActive(true);
         player.SetActive(true);
 
-        GameObject zone = new GameObject("BackToMenu");
-        zone.transform.position = new Vector3(8, 0, -4);
+        GameObject zone = Place("BackToMenu", new Vector3(8, 0, -4));
         zone.AddComponent<SphereCollider>().isTrigger = true;
         zone.AddComponent<BackToMenu>();
     }
 
     public static void GameFinish()
     {
-        new GameObject("Main Camera").AddComponent<Camera>();
     }
 
-    static GameObject Inactive(string name, Vector3 position)
+    static GameObject Place(string name, Vector3 position = default, bool active = true)
     {
         GameObject gameObject = new GameObject(name);
-        gameObject.SetActive(false);
         gameObject.transform.position = position;
+        gameObject.SetActive(active);
         return gameObject;
     }
 

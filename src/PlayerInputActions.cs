@@ -13,16 +13,13 @@ public class PlayerInputActions
         public InputAction Look = new InputAction("<Mouse>/position", "<Gamepad>/rightStick");
         public InputAction Fire = new InputAction("<Mouse>/leftButton", "<Gamepad>/rightTrigger");
         public InputAction GetMenu = new InputAction("<Keyboard>/escape", "<Gamepad>/start");
-    }
 
-    InputAction[] Actions()
-    {
-        return new[] { Player.Move, Player.Look, Player.Fire, Player.GetMenu };
+        internal InputAction[] All => new[] { Move, Look, Fire, GetMenu };
     }
 
     public void Enable()
     {
-        foreach (InputAction action in Actions())
+        foreach (InputAction action in Player.All)
         {
             action.Enable();
         }
@@ -30,7 +27,7 @@ public class PlayerInputActions
 
     public void Disable()
     {
-        foreach (InputAction action in Actions())
+        foreach (InputAction action in Player.All)
         {
             action.Disable();
         }

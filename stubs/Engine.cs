@@ -1,15 +1,12 @@
-// Stand-in for Unity's player loop, time, scenes, application and console, not Unity's code; kept plain.
+// Stand-in for Unity's player loop, scenes, audio and camera; not Unity's code.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
-    /// <summary>
-    /// Runs the frames that Unity's player would run.
-    /// </summary>
+    // Runs the frames that Unity's player would run.
     public static class Engine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -19,7 +16,6 @@ namespace UnityEngine
         {
             public MonoBehaviour owner;
             public IEnumerator steps;
-            public float wait;
         }
 
         public static void Frame(float seconds)
@@ -37,7 +33,7 @@ namespace UnityEngine
             }
             foreach (MonoBehaviour behaviour in Components<MonoBehaviour>())
             {
-                if (behaviour && behaviour.started && behaviour.gameObject.activeInHierarchy)
+                if (behaviour && behaviour.started)
                 {
                     behaviour.Send("Update", null);
                 }
@@ -48,7 +44,7 @@ namespace UnityEngine
                 {
                     routines.Remove(routine);
                 }
-                else if ((routine.wait -= Time.deltaTime) <= 0)
+                else if (!(routine.steps.Current is WaitForSeconds wait && (wait.seconds -= Time.deltaTime) > 0))
                 {
                     Advance(routine);
                 }
@@ -56,7 +52,6 @@ namespace UnityEngine
             SceneManagement.SceneManager.LoadPending();
         }
 
-        // The components of type T on active objects.
         internal static List<T> Components<T>() =>
             objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToList();
 
@@ -71,17 +66,13 @@ namespace UnityEngine
         {
             bool more = false;
             Guard(() => more = routine.steps.MoveNext());
-            if (more)
-            {
-                routine.wait = (routine.steps.Current as WaitForSeconds)?.seconds ?? 0;
-            }
-            else
+            if (!more)
             {
                 routines.Remove(routine);
             }
         }
 
-        // As in Unity's console, an exception in a message is printed and the frame goes on.
+        // As in Unity's console, an exception is printed and the frame goes on.
         internal static void Guard(Action action)
         {
             try
@@ -90,7 +81,7 @@ namespace UnityEngine
             }
             catch (Exception e)
             {
-                Exception error = e is TargetInvocationException ? e.InnerException : e;
+                Exception error = e.GetBaseException();
                 Console.WriteLine($"{error.GetType().Name}: {error.Message}");
             }
         }
@@ -98,12 +89,9 @@ namespace UnityEngine
 
     public class WaitForSeconds
     {
-        internal readonly float seconds;
+        internal float seconds;
 
-        public WaitForSeconds(float seconds)
-        {
-            this.seconds = seconds;
-        }
+        public WaitForSeconds(float seconds) => this.seconds = seconds;
     }
 
     public static class Time
@@ -119,11 +107,35 @@ namespace UnityEngine
         public static void Quit() => quitting?.Invoke();
     }
 
+    public class AudioClip : Object
+    {
+    }
+
+    public class AudioSource : Component
+    {
+        public void PlayOneShot(AudioClip clip) => Console.WriteLine($"[sound] {clip?.name}");
+    }
+
+    public class Camera : Component
+    {
+        public float fieldOfView = 60;
+        public int pixelWidth = 1920, pixelHeight = 1080;
+
+        public static Camera main => Object.FindObjectOfType<Camera>();
+
+        // Looks along its local z, the screen centre at half its pixel width and height.
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 local = transform.InverseTransformPoint(position);
+            float focal = pixelHeight / 2f / MathF.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+            return new Vector3(pixelWidth / 2f + focal * local.x / local.z, pixelHeight / 2f + focal * local.y / local.z, local.z);
+        }
+    }
+
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
 
-        // Nothing is drawn: there is no renderer.
         public static void DrawRay(Vector3 start, Vector3 direction, Color color, float duration)
         {
         }
@@ -136,43 +148,40 @@ namespace UnityEngine.SceneManagement
 
     public struct Scene
     {
-        public string name { get; internal set; }
+        public string name;
     }
 
     public static class SceneManager
     {
-        static readonly List<(string name, Action build)> build = new List<(string name, Action build)>();
+        static readonly List<(string name, Action build)> scenes = new List<(string name, Action build)>();
         static int pending = -1;
         static Scene active;
 
-        public static void AddToBuild(string sceneName, Action build) => SceneManager.build.Add((sceneName, build));
+        public static void AddToBuild(string sceneName, Action build) => scenes.Add((sceneName, build));
 
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) =>
-            LoadScene(build.FindIndex(s => s.name == sceneName));
+            LoadScene(scenes.FindIndex(s => s.name == sceneName));
 
         public static void LoadScene(int sceneBuildIndex) => pending = sceneBuildIndex;
 
         public static Scene GetActiveScene() => active;
 
-        // At the end of the frame: every object goes, then the scene's build action makes its own.
+        // At the end of the frame, every object goes and the scene's build action makes its own.
         internal static void LoadPending()
         {
             if (pending < 0)
             {
                 return;
             }
-            (string name, Action makeScene) = build[pending];
+            active = new Scene { name = scenes[pending].name };
+            Action build = scenes[pending].build;
             pending = -1;
-            foreach (GameObject o in Engine.objects)
-            {
-                o.destroyed = true;
-            }
+            Engine.objects.ForEach(o => o.destroyed = true);
             Engine.objects.Clear();
             Engine.routines.Clear();
             Physics.touching.Clear();
-            active = new Scene { name = name };
-            makeScene();
-            Console.WriteLine($"[scene] {name}");
+            build();
+            Console.WriteLine($"[scene] {active.name}");
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine, not Unity's code: objects, components and transforms, kept plain.
+// Stand-in for Unity's objects, components and transforms; not Unity's code.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,11 +12,8 @@ namespace UnityEngine
         public string name;
         internal bool destroyed;
 
-        internal virtual bool Alive => !destroyed;
-
-        public static implicit operator bool(Object o) => o != null && o.Alive;
-
-        internal Object Clone() => (Object)MemberwiseClone();
+        public static implicit operator bool(Object o) =>
+            o != null && !o.destroyed && !(o is Component c && c.gameObject.destroyed);
 
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
@@ -34,7 +31,7 @@ namespace UnityEngine
             {
                 component.gameObject.components.Remove(component);
             }
-            if (o is GameObject gameObject)
+            else if (o is GameObject gameObject)
             {
                 gameObject.transform.parent?.children.Remove(gameObject.transform);
                 foreach (Transform t in gameObject.GetComponentsInChildren<Transform>())
@@ -52,8 +49,8 @@ namespace UnityEngine
 
     public class GameObject : Object
     {
-        internal readonly List<Component> components = new List<Component>();
-        public readonly Transform transform;
+        internal List<Component> components = new List<Component>();
+        public Transform transform { get; private set; }
         public string tag = "Untagged";
         public int layer;
 
@@ -88,23 +85,11 @@ namespace UnityEngine
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T component = t.gameObject.GetComponent<T>();
-                if (component != null)
-                {
-                    return component;
-                }
-            }
-            return default;
-        }
+        public T GetComponentInParent<T>() =>
+            GetComponent<T>() ?? (transform.parent == null ? default : transform.parent.gameObject.GetComponentInParent<T>());
 
         public T[] GetComponentsInChildren<T>() =>
             components.OfType<T>().Concat(transform.children.SelectMany(c => c.gameObject.GetComponentsInChildren<T>())).ToArray();
-
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public void SetActive(bool value)
         {
@@ -119,12 +104,9 @@ namespace UnityEngine
         // Awake (once) and OnEnable for each behaviour that is now active.
         internal void Wake()
         {
-            foreach (MonoBehaviour behaviour in GetComponentsInChildren<MonoBehaviour>())
+            foreach (MonoBehaviour behaviour in GetComponentsInChildren<MonoBehaviour>().Where(b => b.gameObject.activeInHierarchy))
             {
-                if (behaviour.gameObject.activeInHierarchy)
-                {
-                    behaviour.Enable();
-                }
+                behaviour.Enable();
             }
         }
 
@@ -136,29 +118,15 @@ namespace UnityEngine
             }
         }
 
-        // Copies this object, its components (field values copied) and its children under parent.
+        // Copies this object, its components and its children.
         internal GameObject Copy(Transform parent)
         {
-            GameObject copy = new GameObject(name) { tag = tag, layer = layer, activeSelf = activeSelf };
+            GameObject copy = (GameObject)MemberwiseClone();
+            copy.components = components.Select(c => c.CopyTo(copy)).ToList();
+            copy.transform = (Transform)copy.components[0];
             copy.transform.parent = parent;
-            parent?.children.Add(copy.transform);
-            copy.transform.localPosition = transform.localPosition;
-            copy.transform.localRotation = transform.localRotation;
-            copy.transform.localScale = transform.localScale;
-            foreach (Component component in components.Skip(1))
-            {
-                Component clone = (Component)component.Clone();
-                clone.gameObject = copy;
-                if (clone is MonoBehaviour behaviour)
-                {
-                    behaviour.awake = behaviour.started = false;
-                }
-                copy.components.Add(clone);
-            }
-            foreach (Transform child in transform.children)
-            {
-                child.gameObject.Copy(copy.transform);
-            }
+            copy.transform.children = transform.children.Select(c => c.gameObject.Copy(copy.transform).transform).ToList();
+            Engine.objects.Add(copy);
             return copy;
         }
     }
@@ -168,17 +136,25 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
 
-        internal override bool Alive => !destroyed && gameObject.Alive;
-
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
-        public bool CompareTag(string tag) => gameObject.CompareTag(tag);
+        public bool CompareTag(string tag) => gameObject.tag == tag;
+
+        internal Component CopyTo(GameObject owner)
+        {
+            Component copy = (Component)MemberwiseClone();
+            copy.gameObject = owner;
+            if (copy is MonoBehaviour behaviour)
+            {
+                behaviour.awake = behaviour.started = false;
+            }
+            return copy;
+        }
     }
 
     public class Transform : Component
     {
-        internal readonly List<Transform> children = new List<Transform>();
+        internal List<Transform> children = new List<Transform>();
         public Transform parent { get; internal set; }
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
@@ -207,11 +183,7 @@ namespace UnityEngine
 
         public Vector3 InverseTransformPoint(Vector3 point)
         {
-            if (parent != null)
-            {
-                point = parent.InverseTransformPoint(point);
-            }
-            point = Quaternion.Inverse(localRotation) * (point - localPosition);
+            point = Quaternion.Inverse(localRotation) * ((parent == null ? point : parent.InverseTransformPoint(point)) - localPosition);
             return new Vector3(point.x / localScale.x, point.y / localScale.y, point.z / localScale.z);
         }
 
@@ -227,17 +199,7 @@ namespace UnityEngine
             rotation = worldRotation;
         }
 
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.parent)
-            {
-                if (t == other)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
+        public bool IsChildOf(Transform other) => this == other || (parent != null && parent.IsChildOf(other));
     }
 
     public class MonoBehaviour : Component
@@ -254,7 +216,7 @@ namespace UnityEngine
             Send("OnEnable", null);
         }
 
-        // Calls the message method of that name, as Unity does, if the script has one.
+        // Calls the script's message method of that name, if it has one.
         internal void Send(string message, object argument)
         {
             MethodInfo method = GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
@@ -271,7 +233,6 @@ namespace UnityEngine
     {
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute
     {
     }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics, not Unity's code: sphere colliders where nothing moves by itself.
+// Stand-in for Unity's physics, with spheres that move only when set; not Unity's code.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,18 +14,17 @@ namespace UnityEngine
         public bool isKinematic;
         public bool detectCollisions = true;
 
-        // Mass 1: an impulse changes the velocity by itself.
+        // The mass is 1.
         public void AddForce(Vector3 force, ForceMode mode) => velocity += force;
 
-        // Pushes away from the centre, fading to nothing at the radius; the upwards modifier lowers the
-        // apparent centre, so the push lifts too.
+        // Fades to nothing at the radius; the upwards modifier lowers the apparent centre.
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier)
         {
             float distance = Vector3.Distance(transform.position, explosionPosition);
             if (distance < explosionRadius)
             {
-                Vector3 direction = (transform.position - explosionPosition + Vector3.up * upwardsModifier).normalized;
-                velocity += direction * (explosionForce * (1 - distance / explosionRadius));
+                Vector3 away = transform.position - explosionPosition + Vector3.up * upwardsModifier;
+                velocity += away.normalized * (explosionForce * (1 - distance / explosionRadius));
             }
         }
     }
@@ -36,15 +35,15 @@ namespace UnityEngine
         public Vector3 anchor;
     }
 
-    /// <summary>
-    /// A sphere of radius, centred on the transform.
-    /// </summary>
     public class Collider : Component
     {
         public bool isTrigger;
         public float radius = 0.5f;
 
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
+
+        internal bool Touches(Collider other) =>
+            Vector3.Distance(transform.position, other.transform.position) < radius + other.radius;
     }
 
     public class SphereCollider : Collider
@@ -57,12 +56,9 @@ namespace UnityEngine
         {
             Vector3 move = new Vector3(speed.x, 0, speed.z) * Time.deltaTime;
             transform.position += move;
-            foreach (Collider other in Physics.Colliders())
+            foreach (Collider other in Physics.Colliders().Where(c => c != this && !c.isTrigger && Touches(c)))
             {
-                if (other != this && !other.isTrigger && Physics.Touching(this, other))
-                {
-                    gameObject.Send("OnControllerColliderHit", new ControllerColliderHit { collider = other, moveDirection = move.normalized });
-                }
+                gameObject.Send("OnControllerColliderHit", new ControllerColliderHit { collider = other, moveDirection = move.normalized });
             }
         }
     }
@@ -94,12 +90,12 @@ namespace UnityEngine
         public static implicit operator int(LayerMask layerMask) => layerMask.mask;
         public static implicit operator LayerMask(int mask) => new LayerMask { mask = mask };
 
-        // The layer names are those of Unity's settings file, ProjectSettings/TagManager.asset.
+        // Reads the layer names from Unity's settings file.
         public static int GetMask(params string[] layerNames)
         {
-            string[] lines = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "ProjectSettings", "TagManager.asset"));
-            List<string> layers = lines.SkipWhile(l => l.Trim() != "layers:").Skip(1)
-                .TakeWhile(l => l.TrimStart().StartsWith("-")).Select(l => l.Trim().TrimStart('-').Trim()).ToList();
+            List<string> layers = File.ReadLines(Path.Combine(AppContext.BaseDirectory, "ProjectSettings", "TagManager.asset"))
+                .SkipWhile(l => l.Trim() != "layers:").Skip(1).TakeWhile(l => l.TrimStart().StartsWith("-"))
+                .Select(l => l.Trim(' ', '-')).ToList();
             return layerNames.Where(layers.Contains).Sum(n => 1 << layers.IndexOf(n));
         }
     }
@@ -112,23 +108,15 @@ namespace UnityEngine
         internal static List<Collider> Colliders() =>
             Engine.Components<Collider>().Where(c => !c.attachedRigidbody || c.attachedRigidbody.detectCollisions).ToList();
 
-        internal static bool Touching(Collider a, Collider b) =>
-            Vector3.Distance(a.transform.position, b.transform.position) < a.radius + b.radius;
-
         internal static void Step()
         {
             List<Collider> colliders = Colliders();
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < colliders.Count; i++)
+            foreach (Collider a in colliders)
             {
-                for (int j = i + 1; j < colliders.Count; j++)
+                foreach (Collider b in colliders.Skip(colliders.IndexOf(a) + 1).Where(b => a && b && a.Touches(b)))
                 {
-                    Collider a = colliders[i], b = colliders[j];
-                    Rigidbody body = a.attachedRigidbody;
-                    if (!a || !b || (body && body == b.attachedRigidbody) || !Touching(a, b))
-                    {
-                        continue;
-                    }
+                    Rigidbody bodyA = a.attachedRigidbody, bodyB = b.attachedRigidbody;
                     if (a.isTrigger || b.isTrigger)
                     {
                         string message = touching.Contains((a, b)) ? "OnTriggerStay" : "OnTriggerEnter";
@@ -136,12 +124,10 @@ namespace UnityEngine
                         a.gameObject.Send(message, b);
                         b.gameObject.Send(message, a);
                     }
-                    else if (!(a is CharacterController || b is CharacterController))
+                    else if (!(a is CharacterController || b is CharacterController || (bodyA && bodyA == bodyB)))
                     {
-                        Collision withB = new Collision { gameObject = b.gameObject, rigidbody = b.attachedRigidbody };
-                        Collision withA = new Collision { gameObject = a.gameObject, rigidbody = body };
-                        a.gameObject.Send("OnCollisionStay", withB);
-                        b.gameObject.Send("OnCollisionStay", withA);
+                        a.gameObject.Send("OnCollisionStay", new Collision { gameObject = b.gameObject, rigidbody = bodyB });
+                        b.gameObject.Send("OnCollisionStay", new Collision { gameObject = a.gameObject, rigidbody = bodyA });
                     }
                 }
             }
@@ -157,16 +143,14 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default;
-            float nearest = maxDistance;
             foreach (Collider c in Colliders().Where(c => (layerMask & 1 << c.gameObject.layer) != 0))
             {
                 Vector3 offset = ray.origin - c.transform.position;
                 float b = Vector3.Dot(offset, ray.direction);
-                float d = b * b - Vector3.Dot(offset, offset) + c.radius * c.radius;
-                float distance = -b - MathF.Sqrt(d);
-                if (d >= 0 && distance >= 0 && distance < nearest)
+                float distance = -b - MathF.Sqrt(b * b - Vector3.Dot(offset, offset) + c.radius * c.radius);
+                if (distance >= 0 && distance < maxDistance)
                 {
-                    nearest = distance;
+                    maxDistance = distance;
                     hitInfo = new RaycastHit { collider = c, point = ray.origin + ray.direction * distance };
                 }
             }

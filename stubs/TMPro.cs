@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro's text component, not its code: the text is kept, not drawn.
+// Stand-in for TextMesh Pro's text, kept and not drawn; not its code.
 namespace TMPro
 {
     public class TMP_Text : UnityEngine.MonoBehaviour

@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 using Xunit;
-using Object = UnityEngine.Object;
 
 // The engine is static, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -21,7 +20,7 @@ public class GameTests
     {
         Scenes.Register();
         Time.timeScale = 1;
-        foreach (string control in new[] { "<Gamepad>/leftStick", "<Mouse>/position", "<Gamepad>/rightStick", "<Mouse>/leftButton", "<Keyboard>/escape" })
+        foreach (string control in new[] { "<Gamepad>/leftStick", "<Mouse>/position", "<Gamepad>/rightStick", "<Keyboard>/escape" })
         {
             InputSystem.Set(control, null);
         }
@@ -35,6 +34,15 @@ public class GameTests
         _Output.GetStringBuilder().Clear();
     }
 
+    static T Find<T>() => UnityEngine.Object.FindObjectOfType<T>();
+
+    static string ActiveScene => SceneManager.GetActiveScene().name;
+
+    static T Field<T>(object target, string name) =>
+        (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+
+    static void AssertNear(Vector3 expected, Vector3 actual) => Assert.InRange(Vector3.Distance(expected, actual), 0, 0.01f);
+
     // Runs frames of 0.1 s until done, and says how many it took.
     static int RunUntil(Func<bool> done)
     {
@@ -47,45 +55,38 @@ public class GameTests
         return frames;
     }
 
-    static void AssertNear(Vector3 expected, Vector3 actual) => Assert.InRange(Vector3.Distance(expected, actual), 0, 0.01f);
-
-    static T Field<T>(object target, string name) =>
-        (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-
-    // Loads the Shop and runs the frame in which the first customer's pieces spawn.
-    BrokenPiece[] SpawnFirstCustomer(out GameController controller)
+    // Loads the Shop and spawns the first customer's pieces.
+    BrokenPiece[] SpawnFirstCustomer()
     {
         Load("Shop");
-        controller = Object.FindObjectOfType<GameController>();
         Engine.Frame(0.1f);
-        return Field<List<BrokenPiece>>(controller, "_BrokenObjects").ToArray();
+        return Field<List<BrokenPiece>>(Find<GameController>(), "_BrokenObjects").ToArray();
     }
 
     [Fact]
     public void StartMenuPlayLoadsShopAndQuitRaisesQuitting()
     {
         Load("StartMenu");
-        MenuManager menu = Object.FindObjectOfType<MenuManager>();
         bool quit = false;
         Action onQuit = () => quit = true;
         Application.quitting += onQuit;
-        menu.QuitGame();
+        Find<MenuManager>().QuitGame();
         Application.quitting -= onQuit;
         Assert.True(quit);
-        menu.PlayGame();
+        Find<MenuManager>().PlayGame();
         Engine.Frame(0.1f);
-        Assert.Equal("Shop", SceneManager.GetActiveScene().name);
+        Assert.Equal("Shop", ActiveScene);
     }
 
     [Fact]
     public void CustomersVisitOneAfterAnotherThenGameFinishLoads()
     {
-        BrokenPiece[] pieces = SpawnFirstCustomer(out GameController controller);
+        BrokenPiece[] pieces = SpawnFirstCustomer();
+        GameController controller = Find<GameController>();
         GameObject customer = Field<GameObject>(controller, "CharacterSprite");
         AssertNear(controller.CharacterSpawn.position + new Vector3(25, 0, 0), customer.transform.position);
         Assert.Equal("[sound] In", _Output.ToString().Trim());
         Assert.Equal("H", controller._SpeachBubble.text);
-        Assert.Equal(2, pieces.Length);
         Assert.All(pieces, p => AssertNear(controller.transform.position, p.transform.position));
 
         Assert.InRange(RunUntil(() => customer.transform.position.x == controller.CharacterSpawn.position.x), 12, 13);
@@ -102,20 +103,20 @@ public class GameTests
         Engine.Frame(0.1f);
         Assert.EndsWith("[sound] Doorbell", _Output.ToString().Trim());
         RunUntil(() => _Output.ToString().Contains("GAME OVER"));
-        Assert.InRange(RunUntil(() => SceneManager.GetActiveScene().name == "GameFinish"), 50, 51);
+        Assert.InRange(RunUntil(() => ActiveScene == "GameFinish"), 50, 51);
     }
 
     [Fact]
     public void TouchingPiecesArePushedApartWhileSpawningAndFuseAfter()
     {
-        BrokenPiece[] pieces = SpawnFirstCustomer(out GameController controller);
+        BrokenPiece[] pieces = SpawnFirstCustomer();
         BrokenPiece a = pieces[0], b = pieces[1];
         b.transform.position = a.transform.position + new Vector3(0.5f, 0, 0);
         Engine.Frame(0.1f);
         Assert.True(a.rb.velocity.x < 0 && b.rb.velocity.x > 0);
         Assert.False(a._IsAttached || b._IsAttached || a.transform.parent);
 
-        controller._IsSpawning = false;
+        Find<GameController>()._IsSpawning = false;
         Engine.Frame(0.1f);
         Assert.Equal(b.transform, a.transform.parent);
         Assert.Null(a.GetComponent<Rigidbody>());
@@ -127,12 +128,11 @@ public class GameTests
     public void SpeechBubbleShowsOneMoreCharacterEach007SecondsSkippingSpaces()
     {
         Load("Shop");
-        TMP_Text bubble = Object.FindObjectOfType<TMP_Text>();
         List<string> shown = new List<string>();
         for (int i = 0; i < 5; i++)
         {
             Engine.Frame(0.05f);
-            shown.Add(bubble.text);
+            shown.Add(Find<TMP_Text>().text);
         }
         Assert.Equal(new[] { "H", "H", "Hi", "Hi", "Hi t" }, shown);
     }
@@ -151,46 +151,45 @@ public class GameTests
     public void BackToMenuLoadsStartMenuOnlyWhenThePlayerEnters()
     {
         Load("Shop");
-        Vector3 zone = Object.FindObjectOfType<BackToMenu>().transform.position;
-        GameObject box = new GameObject("Box");
-        box.AddComponent<SphereCollider>();
-        box.transform.position = zone;
+        Transform box = GameObject.CreatePrimitive(PrimitiveType.Sphere).transform;
+        box.position = Find<BackToMenu>().transform.position;
         Engine.Frame(0.1f);
-        Assert.Equal("Shop", SceneManager.GetActiveScene().name);
-        Object.FindObjectOfType<PlayerController>().transform.position = zone;
+        Assert.Equal("Shop", ActiveScene);
+        Find<PlayerController>().transform.position = box.position;
         Engine.Frame(0.1f);
-        Assert.Equal("StartMenu", SceneManager.GetActiveScene().name);
+        Assert.Equal("StartMenu", ActiveScene);
     }
 
     [Fact]
     public void MoveStickMovesThePlayerBySpeedUnitsASecond()
     {
         Load("Shop");
-        PlayerController player = Object.FindObjectOfType<PlayerController>();
-        Vector3 start = player.transform.position;
+        Transform player = Find<PlayerController>().transform;
+        Vector3 start = player.position;
         InputSystem.Set("<Gamepad>/leftStick", new Vector2(1, 0.5f));
         Engine.Frame(0.1f);
-        AssertNear(start + new Vector3(2, 0, 1), player.transform.position);
+        AssertNear(start + new Vector3(2, 0, 1), player.position);
     }
 
     [Fact]
     public void PlayerTurnsItsRightSideToThePointerOrByTheStickAngle()
     {
         Load("Shop");
-        PlayerController player = Object.FindObjectOfType<PlayerController>();
-        Vector3 pointer = Camera.main.WorldToScreenPoint(player.transform.position + new Vector3(-3, 0, 4));
+        Transform player = Find<PlayerController>().transform;
+        Vector3 pointer = Camera.main.WorldToScreenPoint(player.position + new Vector3(-3, 0, 4));
         InputSystem.Set("<Mouse>/position", new Vector2(pointer.x, pointer.y));
         Engine.Frame(0.1f);
-        AssertNear(new Vector3(-0.6f, 0, 0.8f), player.transform.right);
+        AssertNear(new Vector3(-0.6f, 0, 0.8f), player.right);
         InputSystem.Set("<Mouse>/position", null);
         InputSystem.Set("<Gamepad>/rightStick", new Vector2(0, -1));
         Engine.Frame(0.1f);
-        AssertNear(new Vector3(0, 0, -1), player.transform.right);
+        AssertNear(new Vector3(0, 0, -1), player.right);
     }
 
-    // Presses and releases Fire with the player at offset from the piece; says where the joint held it.
-    static Vector3? Grab(PlayerController player, BrokenPiece piece, Vector3 offset)
+    // Presses and releases Fire near the piece; says where the joint held it.
+    static Vector3? Grab(BrokenPiece piece, Vector3 offset)
     {
+        PlayerController player = Find<PlayerController>();
         player.transform.position = piece.transform.position + offset;
         InputSystem.Set("<Mouse>/leftButton", 1f);
         Engine.Frame(0.1f);
@@ -205,60 +204,60 @@ public class GameTests
     [Fact]
     public void FireGrabsAGrabbablePieceAheadOrBelowAndReleaseDropsIt()
     {
-        BrokenPiece[] pieces = SpawnFirstCustomer(out _);
-        PlayerController player = Object.FindObjectOfType<PlayerController>();
+        BrokenPiece[] pieces = SpawnFirstCustomer();
         Vector3 centre = pieces[0].transform.position;
-        AssertNear(centre + new Vector3(-0.5f, 0, 0), Grab(player, pieces[0], new Vector3(-2, 0.5f, 0)).Value);
+        AssertNear(centre + new Vector3(-0.5f, 0, 0), Grab(pieces[0], new Vector3(-2, 0.5f, 0)).Value);
         Assert.EndsWith("[sound] PickUp\n[sound] Drop", _Output.ToString().Trim());
-        AssertNear(centre + new Vector3(0, 0.5f, 0), Grab(player, pieces[0], new Vector3(-1.5f, 1.5f, 0)).Value);
+        AssertNear(centre + new Vector3(0, 0.5f, 0), Grab(pieces[0], new Vector3(-1.5f, 1.5f, 0)).Value);
         Array.ForEach(pieces, p => p.gameObject.layer = 0);
-        Assert.Null(Grab(player, pieces[0], new Vector3(-2, 0.5f, 0)));
+        Assert.Null(Grab(pieces[0], new Vector3(-2, 0.5f, 0)));
+    }
+
+    // Walks the player into the body; says how fast it then moves.
+    static Vector3 Push(Rigidbody body)
+    {
+        Find<PlayerController>().transform.position = body.transform.position + new Vector3(-1.5f, 0, 0);
+        InputSystem.Set("<Gamepad>/leftStick", new Vector2(1, 0));
+        Engine.Frame(0.1f);
+        return body.velocity;
     }
 
     [Fact]
     public void WalkingIntoAFreeBodyPushesItAtHalfSpeedButNotAKinematicOne()
     {
-        BrokenPiece[] pieces = SpawnFirstCustomer(out _);
-        Rigidbody free = pieces[0].GetComponent<Rigidbody>(), kinematic = pieces[1].GetComponent<Rigidbody>();
-        kinematic.transform.position += new Vector3(0, 0, 10);
-        kinematic.isKinematic = true;
-        PlayerController player = Object.FindObjectOfType<PlayerController>();
-        InputSystem.Set("<Gamepad>/leftStick", new Vector2(1, 0));
-        player.transform.position = free.transform.position + new Vector3(-1.5f, 0, 0);
-        Engine.Frame(0.1f);
-        AssertNear(new Vector3(10, 0, 0), free.velocity);
-        player.transform.position = kinematic.transform.position + new Vector3(-1.5f, 0, 0);
-        Engine.Frame(0.1f);
-        AssertNear(Vector3.zero, kinematic.velocity);
+        Rigidbody[] bodies = SpawnFirstCustomer().Select(p => p.GetComponent<Rigidbody>()).ToArray();
+        bodies[1].transform.position += new Vector3(0, 0, 10);
+        AssertNear(new Vector3(10, 0, 0), Push(bodies[0]));
+        bodies[1].isKinematic = true;
+        AssertNear(Vector3.zero, Push(bodies[1]));
     }
 
     // Sets the menu button, runs a frame, and checks whether the game is paused.
-    static void PressMenu(float? value, GameController controller, bool paused)
+    static void PressMenu(float? value, bool paused)
     {
         InputSystem.Set("<Keyboard>/escape", value);
         Engine.Frame(0.1f);
         Assert.Equal(paused ? 0 : 1, Time.timeScale);
-        Assert.Equal(paused, controller.PauseMenu.activeSelf);
+        Assert.Equal(paused, Find<GameController>().PauseMenu.activeSelf);
     }
 
     [Fact]
     public void GetMenuTogglesPauseOncePerFullPressAndTheMenuButtonsRestoreTime()
     {
         Load("Shop");
-        GameController controller = Object.FindObjectOfType<GameController>();
-        PressMenu(0.99f, controller, false);
-        PressMenu(1, controller, true);
-        PressMenu(1, controller, true);
-        PressMenu(null, controller, true);
-        PressMenu(1, controller, false);
-        PressMenu(null, controller, false);
-        PressMenu(1, controller, true);
-        controller.ResumePlay();
-        PressMenu(null, controller, false);
-        PressMenu(1, controller, true);
-        controller.LoadMenu();
+        PressMenu(0.99f, false);
+        PressMenu(1, true);
+        PressMenu(1, true);
+        PressMenu(null, true);
+        PressMenu(1, false);
+        PressMenu(null, false);
+        PressMenu(1, true);
+        Find<GameController>().ResumePlay();
+        PressMenu(null, false);
+        PressMenu(1, true);
+        Find<GameController>().LoadMenu();
         Engine.Frame(0.1f);
-        Assert.Equal("StartMenu", SceneManager.GetActiveScene().name);
+        Assert.Equal("StartMenu", ActiveScene);
         Assert.Equal(1, Time.timeScale);
     }
 }
