@@ -106,7 +106,7 @@ namespace UnityEngine
 
         // A body with detectCollisions off takes no part.
         internal static List<Collider> Colliders() =>
-            Engine.Components<Collider>().Where(c => !c.attachedRigidbody || c.attachedRigidbody.detectCollisions).ToList();
+            Engine.Components<Collider>().Where(c => c.attachedRigidbody?.detectCollisions != false).ToList();
 
         internal static void Step()
         {
