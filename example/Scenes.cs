@@ -4,9 +4,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-/// <summary>
-/// Builds the game's scenes in code, as Unity's scene files would hold them.
-/// </summary>
+// Builds the game's scenes in code, as Unity's scene files would hold them.
 public static class Scenes
 {
     static bool _Registered;

@@ -86,7 +86,9 @@ public class GameController : MonoBehaviour
                         CharacterSprite = Instantiate(CurrentCustomer().PlayerImage, CharacterSpawn.position + new Vector3(25,0,0), CharacterSpawn.rotation);
                     } else
                     {
-                        CharacterSprite = Instantiate(GameObject.CreatePrimitive(PrimitiveType.Sphere), CharacterSpawn.position + new Vector3(25, 0, 0), CharacterSpawn.rotation);
+                        GameObject sphere = GameObject.CreatePrimitive(PrimitiveType.Sphere);
+                        CharacterSprite = Instantiate(sphere, CharacterSpawn.position + new Vector3(25, 0, 0), CharacterSpawn.rotation);
+                        Destroy(sphere);
                     }
                     
 
@@ -133,7 +135,7 @@ public class GameController : MonoBehaviour
                     _EncounterState = CurrentEncounterState.Fixed;
                     // FuseObjects destroys the Rigidbody of a piece it parents, so the body may
                     // sit on an ancestor.
-                    MainObjectRB = GetParentRB(_BrokenObjects[0].gameObject);
+                    MainObjectRB = _BrokenObjects.Count > 0 ? GetParentRB(_BrokenObjects[0].gameObject) : null;
                 }
                 
 
@@ -156,8 +158,11 @@ public class GameController : MonoBehaviour
             case CurrentEncounterState.Outro:
                 // With collisions off, the lifted object passes through the shop. The impulse
                 // repeats each Outro frame.
-                MainObjectRB.detectCollisions = false;
-                MainObjectRB.AddForce(Vector3.up * 300, ForceMode.Impulse);
+                if (MainObjectRB)
+                {
+                    MainObjectRB.detectCollisions = false;
+                    MainObjectRB.AddForce(Vector3.up * 300, ForceMode.Impulse);
+                }
 
 
                 // The customer leaves at twice the intro speed.
@@ -284,7 +289,7 @@ public class GameController : MonoBehaviour
         bool allTogether = true;
         for (int i = 0; i < _BrokenObjects.Count; i++)
         {
-            if (_BrokenObjects[i]._IsAttached == false)
+            if (_BrokenObjects[i]._IsAttached == false || GetParentRB(_BrokenObjects[i].gameObject) != GetParentRB(_BrokenObjects[0].gameObject))
             {
                 allTogether = false;
             }
@@ -325,7 +330,7 @@ public class GameController : MonoBehaviour
         int numCharsRevealed = 0;
         while (numCharsRevealed < originalString.Length)
         {
-            while (originalString[numCharsRevealed++] == ' ') ;
+            while (numCharsRevealed < originalString.Length && originalString[numCharsRevealed++] == ' ') ;
 
             displayText = originalString.Substring(0, numCharsRevealed);
 

@@ -175,8 +175,8 @@ public class PlayerController : MonoBehaviour
     {
 
         _GrabJoint.connectedBody = hit.rigidbody;
-        // The anchor is stored in the hit collider's local space.
-        _GrabJoint.anchor = hit.collider.gameObject.transform.InverseTransformPoint(hit.point);
+        // The anchor is stored in the joint's own local space.
+        _GrabJoint.anchor = _GrabJoint.transform.InverseTransformPoint(hit.point);
     }
     private void DetachItem()
     {

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine.InputSystem;
 
 /// <summary>
@@ -19,17 +20,11 @@ public class PlayerInputActions
 
     public void Enable()
     {
-        foreach (InputAction action in Player.All)
-        {
-            action.Enable();
-        }
+        Array.ForEach(Player.All, action => action.Enable());
     }
 
     public void Disable()
     {
-        foreach (InputAction action in Player.All)
-        {
-            action.Disable();
-        }
+        Array.ForEach(Player.All, action => action.Disable());
     }
 }

@@ -6,7 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    // Runs the frames that Unity's player would run.
     public static class Engine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -166,7 +165,7 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => active;
 
-        // At the end of the frame, every object goes and the scene's build action makes its own.
+        // Every object goes and the scene's build action makes its own.
         internal static void LoadPending()
         {
             if (pending < 0)

@@ -31,7 +31,6 @@ namespace UnityEngine.InputSystem
 
         string ActivePath => enabled ? bindings.FirstOrDefault(b => InputSystem.Get(b) != null) : null;
 
-        // The first bound control that holds a value.
         public InputControl activeControl => ActivePath is string path ? new InputControl { name = path.Split('/').Last() } : null;
 
         public T ReadValue<T>() => ActivePath is string path && InputSystem.Get(path) is T value ? value : default;

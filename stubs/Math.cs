@@ -95,11 +95,10 @@ namespace UnityEngine
             Quaternion.Euler(source.NextSingle() * 360, source.NextSingle() * 360, source.NextSingle() * 360);
     }
 
+    // Nothing is drawn.
     public struct Color
     {
-        public float r, g, b, a;
-
-        public static Color red => new Color { r = 1, a = 1 };
+        public static Color red => default;
     }
 
     public struct Ray

@@ -57,7 +57,7 @@ namespace UnityEngine
         public bool activeSelf { get; private set; } = true;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
-        public GameObject(string name = "GameObject")
+        public GameObject(string name)
         {
             this.name = name;
             transform = new Transform { gameObject = this };
@@ -118,7 +118,6 @@ namespace UnityEngine
             }
         }
 
-        // Copies this object, its components and its children.
         internal GameObject Copy(Transform parent)
         {
             GameObject copy = (GameObject)MemberwiseClone();

@@ -104,7 +104,6 @@ namespace UnityEngine
     {
         internal static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-        // A body with detectCollisions off takes no part.
         internal static List<Collider> Colliders() =>
             Engine.Components<Collider>().Where(c => c.attachedRigidbody?.detectCollisions != false).ToList();
 
@@ -139,7 +138,6 @@ namespace UnityEngine
             touching = now;
         }
 
-        // Hits the nearest sphere on a layer in the mask.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default;

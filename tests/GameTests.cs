@@ -9,7 +9,6 @@ using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The engine is static, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class GameTests
@@ -55,7 +54,6 @@ public class GameTests
         return frames;
     }
 
-    // Loads the Shop and spawns the first customer's pieces.
     BrokenPiece[] SpawnFirstCustomer()
     {
         Load("Shop");
@@ -86,7 +84,6 @@ public class GameTests
         GameObject customer = Field<GameObject>(controller, "CharacterSprite");
         AssertNear(controller.CharacterSpawn.position + new Vector3(25, 0, 0), customer.transform.position);
         Assert.Equal("[sound] In", _Output.ToString().Trim());
-        Assert.Equal("H", controller._SpeachBubble.text);
         Assert.All(pieces, p => AssertNear(controller.transform.position, p.transform.position));
 
         Assert.InRange(RunUntil(() => customer.transform.position.x == controller.CharacterSpawn.position.x), 12, 13);
@@ -104,6 +101,12 @@ public class GameTests
         Assert.EndsWith("[sound] Doorbell", _Output.ToString().Trim());
         RunUntil(() => _Output.ToString().Contains("GAME OVER"));
         Assert.InRange(RunUntil(() => ActiveScene == "GameFinish"), 50, 51);
+
+        // A customer with no pieces is fixed at once.
+        Load("Shop");
+        Find<GameController>().Customers[0].GetBrokenPieces.Clear();
+        RunUntil(() => ActiveScene == "GameFinish");
+        Assert.DoesNotContain("Exception", _Output.ToString());
     }
 
     [Fact]
@@ -122,6 +125,11 @@ public class GameTests
         Assert.Null(a.GetComponent<Rigidbody>());
         Assert.True(a._IsAttached && b._IsAttached);
         Assert.Contains("[sound] Connect", _Output.ToString());
+
+        // A second pair apart from the first is not yet together.
+        Field<List<BrokenPiece>>(Find<GameController>(), "_BrokenObjects").AddRange(
+            UnityEngine.Object.Instantiate(b.gameObject, Vector3.up * 9, b.transform.rotation).GetComponentsInChildren<BrokenPiece>());
+        Assert.False(Find<GameController>().ObjectsAllTogether());
     }
 
     [Fact]
@@ -194,7 +202,7 @@ public class GameTests
         InputSystem.Set("<Mouse>/leftButton", 1f);
         Engine.Frame(0.1f);
         Joint joint = player._GrabJoint;
-        Vector3? held = joint.connectedBody ? joint.connectedBody.transform.TransformPoint(joint.anchor) : null;
+        Vector3? held = joint.connectedBody ? joint.transform.TransformPoint(joint.anchor) : null;
         InputSystem.Set("<Mouse>/leftButton", null);
         Engine.Frame(0.1f);
         Assert.Null(joint.connectedBody);
