@@ -110,8 +110,7 @@ public class GameController : MonoBehaviour
 
                 break;
             case CurrentEncounterState.Intro:
-                float t = CustomerSpeed * Time.deltaTime;
-                CharacterSprite.transform.position = Vector3.MoveTowards(CharacterSprite.transform.position, CharacterSpawn.position, t);
+                CharacterSprite.transform.position = Vector3.MoveTowards(CharacterSprite.transform.position, CharacterSpawn.position, CustomerSpeed * Time.deltaTime);
 
                 // MoveTowards lands exactly on target, so the 0.05 tolerance is always reached.
                 if (Vector3.Distance(CharacterSprite.transform.position, CharacterSpawn.position) < 0.05f)
@@ -166,8 +165,7 @@ public class GameController : MonoBehaviour
 
 
                 // The customer leaves at twice the intro speed.
-                float x = CustomerSpeed * 2 * Time.deltaTime;
-                CharacterSprite.transform.position = Vector3.MoveTowards(CharacterSprite.transform.position, CharacterDespawn.position, x);
+                CharacterSprite.transform.position = Vector3.MoveTowards(CharacterSprite.transform.position, CharacterDespawn.position, CustomerSpeed * 2 * Time.deltaTime);
 
                 if (Vector3.Distance(CharacterSprite.transform.position, CharacterDespawn.position) < 0.05f)
                 {
