@@ -320,19 +320,14 @@ public class GameController : MonoBehaviour
     /// </summary>
     IEnumerator RevealText(string text)
     {
-        string originalString = text;
-        string displayText = "";
-
         _SpeachBubble.SetText("");
 
         int numCharsRevealed = 0;
-        while (numCharsRevealed < originalString.Length)
+        while (numCharsRevealed < text.Length)
         {
-            while (numCharsRevealed < originalString.Length && originalString[numCharsRevealed++] == ' ') ;
+            while (numCharsRevealed < text.Length && text[numCharsRevealed++] == ' ') ;
 
-            displayText = originalString.Substring(0, numCharsRevealed);
-
-            _SpeachBubble.SetText(displayText);
+            _SpeachBubble.SetText(text.Substring(0, numCharsRevealed));
 
             yield return new WaitForSeconds(0.07f);
         }
