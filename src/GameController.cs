@@ -254,14 +254,12 @@ public class GameController : MonoBehaviour
             GameObject part = Instantiate(PartPrefab, transform.position, Random.rotation);
 
             Collider[] colliders = part.GetComponentsInChildren<Collider>();
+            foreach (Collider col in colliders)
             {
-                foreach (Collider col in colliders)
-                {
-                    col.gameObject.tag = "Grabbable";
-                    // The tag matches PlayerController's CompareTag. Layer 9 must be the layer
-                    // named Grabbable for the grab raycasts to hit.
-                    col.gameObject.layer = 9;
-                }
+                col.gameObject.tag = "Grabbable";
+                // The tag matches PlayerController's CompareTag. Layer 9 must be the layer
+                // named Grabbable for the grab raycasts to hit.
+                col.gameObject.layer = 9;
             }
 
             // Each prefab root needs a BrokenPiece here.
