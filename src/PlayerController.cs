@@ -144,15 +144,15 @@ public class PlayerController : MonoBehaviour
             // from the player.
             if (_Input.Player.Look.activeControl.name == "position") 
             {
-                Vector3 MuseLook = _Input.Player.Look.ReadValue<Vector2>();
+                Vector3 MouseLook = _Input.Player.Look.ReadValue<Vector2>();
 
-                MuseLook.z = Vector3.Distance(_MainCamera.gameObject.transform.position, transform.position);
+                MouseLook.z = Vector3.Distance(_MainCamera.gameObject.transform.position, transform.position);
                 Vector3 ObjectPosition = Camera.main.WorldToScreenPoint(transform.position);
 
-                MuseLook.x = MuseLook.x - ObjectPosition.x;
-                MuseLook.y = MuseLook.y - ObjectPosition.y;
+                MouseLook.x = MouseLook.x - ObjectPosition.x;
+                MouseLook.y = MouseLook.y - ObjectPosition.y;
 
-                var angle = Mathf.Atan2(MuseLook.y, MuseLook.x) * Mathf.Rad2Deg;
+                var angle = Mathf.Atan2(MouseLook.y, MouseLook.x) * Mathf.Rad2Deg;
 
                 
                     // Y rotation turns clockwise seen from above while Atan2 counts
@@ -186,15 +186,15 @@ public class PlayerController : MonoBehaviour
     }
     private void OnControllerColliderHit(ControllerColliderHit hit)
     {
-        Rigidbody ridgidBody = hit.collider.attachedRigidbody;
-        if (ridgidBody == null || ridgidBody.isKinematic) return;
+        Rigidbody rigidBody = hit.collider.attachedRigidbody;
+        if (rigidBody == null || rigidBody.isKinematic) return;
 
         // Skips bodies hit while moving mostly downward, such as ones stood on.
         if (hit.moveDirection.y < -0.3) return;
 
         Vector3 pushDirection = new Vector3(hit.moveDirection.x, 0, hit.moveDirection.z);
         // Overwrites the velocity at half walk speed. With _Speed 20, that is 10.
-        ridgidBody.velocity = pushDirection * (_Speed / 2);
+        rigidBody.velocity = pushDirection * (_Speed / 2);
     }
 
     public void OnChildTriggerEnter(Collider collider)
